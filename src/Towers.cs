@@ -149,7 +149,7 @@ public class Towers : MonoBehaviour
         }
         // This is a squared distance, so enemies about 100 units or farther away are never found.
         float tempdistance = 9999f;
-        foreach (var enemy in GameManager.GetInstance.currentEnemy)
+        foreach (Enemy enemy in GameManager.GetInstance.currentEnemy)
         {
             // Dead enemies are skipped for both aiming and the pointer.
             if (enemy.life <= 0)
