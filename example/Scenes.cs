@@ -284,7 +284,7 @@ public static class Scenes
 		lm.storyBoard = board.gameObject;
 		lm.scoreText = score;
 		lm.comments = Comments;
-		lm.scoreAndComments = new float[] { 5, 20, 40, 70, 100, 150, 200, 300, 400 };
+		lm.scoreAndComments = new float[] { 20, 50, 100, 150, 200, 300, 400, 600, 800 };
 		lm.endBox = Prefabs.EndBox();
 		lm.catBoxGenerationTime = 30;
 		lm.catBox = Prefabs.CatBox();

@@ -1,0 +1,38 @@
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Each test starts the game afresh: empty scene and saved settings, a new GameManager, a fixed seed.</summary>
+public abstract class GameTest
+{
+	protected readonly InputDriver input = new InputDriver();
+
+	protected GameTest()
+	{
+		Host.Clear();
+		Host.Echo = null;
+		Scenes.Use();
+		Random.seed = 1;
+		typeof(GameManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+	}
+
+	protected static GameManager Game { get { return GameManager.GetInstance; } }
+
+	protected static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
+
+	protected static void Hit(Component target, float power) { target.SendMessage("OnDamage", power); }
+
+	/// <summary>Loads the scene and runs its first frame.</summary>
+	protected void Play(string scene)
+	{
+		Host.Load(scene);
+		input.Frame();
+	}
+
+	protected static string Printed(string name)
+	{
+		return Host.Log.FindLast(l => l.StartsWith(name + ": "));
+	}
+}

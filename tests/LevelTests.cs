@@ -1,0 +1,79 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class LevelTests : GameTest
+{
+	[Fact]
+	public void J14_ScriptedWaves()
+	{
+		Host.Load("Level1");
+		Spawner spawner = Find<Spawner>("Spawner");
+		// The table loses its CubeSlippy entry, so that wave-2 row spawns nothing.
+		spawner.myEnemies = spawner.myEnemies.Where(e => e.enemyName != "CubeSlippy").ToArray();
+		input.Wait(0.2f);
+		Assert.Equal(9, Game.maxWave);
+		Assert.Equal(1, Game.wave);
+		Assert.Equal(5, Game.liveEnemy);
+		Vector3 slot = Host.FindAll("SpawnPoint")[0].transform.position;
+		Vector3[] cubes = Game.currentEnemy.Cast<Enemy>().Take(3).Select(e => e.transform.position - slot).ToArray();
+		Assert.Equal(new Vector3(0, 0, 0), cubes[0], new Near(0.5f));
+		Assert.Equal(new Vector3(-2, 0, 0), cubes[1], new Near(0.5f));
+		Assert.Equal(new Vector3(0, 2, 0), cubes[2], new Near(0.5f));
+		SpawnPoint first = Host.FindAll("SpawnPoint")[0].GetComponent<SpawnPoint>();
+		Assert.False(first.isEmpty);
+		input.Wait(3);
+		Assert.True(first.isEmpty);
+		Assert.Equal(5, Game.liveEnemy);
+		Assert.Equal(1, Game.wave);
+
+		foreach (Enemy e in Game.currentEnemy.Cast<Enemy>().ToArray()) Hit(e, 1000);
+		input.Wait(0.2f);
+		Assert.Equal(2, Game.wave);
+		Assert.Equal(4, Game.liveEnemy);
+		Assert.All(Game.currentEnemy.Cast<Enemy>(), e => Assert.IsType<Cube>(e));
+	}
+
+	[Fact]
+	public void J16_EnemyDamage()
+	{
+		Play("Level1");
+		input.Wait(0.2f);
+		Cube cube = Game.currentEnemy.OfType<Cube>().First();
+		cube.armor = 4;
+		cube.resistance = 0.5f;
+		int alive = Game.liveEnemy;
+		float power = Game.enemyPower;
+
+		Hit(cube, 10);
+		Assert.Equal(27, cube.life, 3);
+		Assert.Equal(0.9f, cube.transform.Find("LifeBarEnemy").localScale.x, 3);
+		Assert.Equal("HitDamageIndex: 3", Printed("HitDamageIndex"));
+		Hit(cube, 4);
+		Assert.Equal(27, cube.life, 3);
+		Assert.Equal("HitDamageIndex: 3", Printed("HitDamageIndex"));
+		input.Wait(1.1f);
+		Assert.Equal("HitDamageIndex: ", Printed("HitDamageIndex"));
+
+		Hit(cube, 100);
+		Assert.True(cube.death);
+		Assert.StartsWith("death", cube.enemyEffect.GetComponent<tk2dSpriteAnimator>().clip);
+		Assert.False(cube.GetComponent<Collider>().enabled);
+		Assert.DoesNotContain(cube.lifeBar, Host.FindAll("LifeBarEnemy"));
+		Assert.Equal(alive - 1, Game.liveEnemy);
+		Assert.Equal(power - 1, Game.enemyPower);
+		Assert.DoesNotContain(cube, Game.currentEnemy.Cast<Enemy>());
+		Assert.Equal(1, Game.currentScore);
+		input.Wait(0.7f);
+		Assert.True(cube == null);
+	}
+}
+
+/// <summary>Vectors equal within a distance.</summary>
+public class Near : System.Collections.Generic.IEqualityComparer<Vector3>
+{
+	readonly float _d;
+	public Near(float d) { _d = d; }
+	public bool Equals(Vector3 a, Vector3 b) { return (a - b).sqrMagnitude <= _d * _d; }
+	public int GetHashCode(Vector3 v) { return 0; }
+}
