@@ -67,6 +67,72 @@ public class LevelTests : GameTest
 		input.Wait(0.7f);
 		Assert.True(cube == null);
 	}
+
+	[Fact]
+	public void J27_LevelFlow()
+	{
+		Play("Level2");
+		Transform player = Game.myPlayerTransform;
+		Assert.NotNull(player.Find("TankBody2(Clone)"));
+		Assert.NotNull(player.Find("Tower2(Clone)"));
+		Assert.Same(GameObject.Find("Main Camera"), Game.theMainCamera);
+		Assert.Equal(1, Game.wave);
+		Assert.Equal(15, Game.maxEnemyPower);
+		StoryBoard board = Game.myStoryBoardScript;
+		Assert.Equal("StoryText: " + Scenes.Stories[0], Printed("StoryText"));
+		Assert.True(board.isOnShow);
+		input.Wait(2.5f);
+		Assert.Equal(-5.5f, board.transform.localPosition.x, 1);
+		input.Wait(2);
+		Assert.False(board.isOnShow);
+		input.Wait(26);
+		Assert.Equal(2, Game.wave);
+		Assert.Equal(20, Game.maxEnemyPower);
+		Assert.Equal("StoryText: " + Scenes.Stories[1], Printed("StoryText"));
+
+		Assert.True(input.Tap("PauseButton"));
+		Hit(Game.currentEnemy.Cast<Enemy>().First(), 1000);
+		input.Wait(5);
+		Assert.Equal("ScoreText: " + Game.currentScore * 5, Printed("ScoreText"));
+	}
+
+	[Fact]
+	public void J30_GameOver()
+	{
+		Play("Level1");
+		// A scaled score of 150 falls in the band of grades 60 to 70.
+		Game.currentScore = 30;
+		Hit(Game.myPlayerScript, 1000);
+		input.Frame();
+		Assert.InRange(int.Parse(Printed("Grade").Substring(7)), 60, 70);
+		Assert.Equal("Comment: " + Scenes.Comments[4], Printed("Comment"));
+		Assert.Equal(150, Game.highScore[0]);
+		Assert.Equal(1, Game.levelUnlocked[1]);
+		Assert.Equal(150, PlayerPrefs.GetInt("highScore0"));
+		Assert.Equal(1, PlayerPrefs.GetInt("levelUnlocked1"));
+		input.Wait(2.2f);
+		Assert.True(input.Tap("Exit"));
+		input.Wait(1);
+		Assert.Equal("OpeningScene", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void GameOver_LowGradeKeepsHighScoreAndLocksAndRestartReloads()
+	{
+		Play("Level1");
+		Game.highScore[0] = 500;
+		Hit(Game.myPlayerScript, 1000);
+		input.Frame();
+		Assert.InRange(int.Parse(Printed("Grade").Substring(7)), 1, 10);
+		Assert.Equal("Comment: " + Scenes.Comments[0], Printed("Comment"));
+		Assert.Equal(500, Game.highScore[0]);
+		Assert.Equal(0, Game.levelUnlocked[1]);
+		input.Wait(2.2f);
+		Assert.True(input.Tap("Restart"));
+		input.Wait(1);
+		Assert.Equal("Level1", Application.loadedLevelName);
+		Assert.Equal(2, Host.Log.Count(l => l == "[scene Level1]"));
+	}
 }
 
 /// <summary>Vectors equal within a distance.</summary>
