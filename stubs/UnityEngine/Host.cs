@@ -47,6 +47,11 @@ namespace UnityEngine
 		/// <summary>Clears the scene, builds the named one, then wakes its active objects (every Awake before any Start).</summary>
 		public static void Load(string name)
 		{
+			foreach (GameObject g in Engine.objects)
+			{
+				g.destroyed = true;
+				foreach (Component c in g.components) c.destroyed = true;
+			}
 			Engine.objects.Clear();
 			Engine.behaviours.Clear();
 			Engine.coroutines.Clear();
