@@ -138,7 +138,7 @@ public static class Scenes
 		m.tankBodys = Prefabs.TankBody();
 		m.tankTowers = Prefabs.TankTower();
 		m.selectionIndex = Marker("SelectionIndex").gameObject;
-		m.scroll = Kit.Obj("Scroll", null, 0, 3, 0);
+		m.scroll = Kit.Obj("Scroll", null, 0, 0, 0);
 		m.selectionButton = Kit.Button("SelectionButton", null, 10, -7, -1);
 		m.selectionButton.AddComponent<tk2dSprite>();
 		m.returnButton = Kit.Button("ReturnButton", null, -12, -8.5f, -1, 2, 2);
@@ -160,8 +160,8 @@ public static class Scenes
 			ShowCase("AbilitySelectionButton", m.scroll, -12 + 3 * i, 0, i, i);
 		}
 		m.abilityButton = new AbilityShowCase[4];
-		for (int k = 0; k < 4; k++) m.abilityButton[k] = ShowCase("AbilitySelectionButton", null, -4.5f + 3 * k, -2, 18 + k, -1);
-		GameObject area = Kit.Obj("ScrollArea", null, 0, 3, 1);
+		for (int k = 0; k < 4; k++) m.abilityButton[k] = ShowCase("AbilitySelectionButton", null, -4.5f + 3 * k, -3.5f, 18 + k, -1);
+		GameObject area = Kit.Obj("ScrollArea", null, 0, 0, 0);
 		area.layer = Kit.ScrollArea;
 		Kit.Box(area, 30, 3, 0.2f);
 		Sound(null, 12, 8.5f, -1);
