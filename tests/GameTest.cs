@@ -31,6 +31,21 @@ public abstract class GameTest
 		input.Frame();
 	}
 
+	/// <summary>Loads a level with its spawner off, so only what the test places is on the field.</summary>
+	protected void Quiet(string level)
+	{
+		Host.Load(level);
+		GameObject.Find("Spawner").SetActive(false);
+		input.Frame();
+	}
+
+	protected static T Place<T>(Component prefab, float x, float y) where T : Component
+	{
+		return ((Transform)Object.Instantiate(prefab.transform, new Vector3(x, y, 0), Quaternion.identity)).GetComponent<T>();
+	}
+
+	protected static Vector3 Up(Transform t) { return t.TransformDirection(new Vector3(0, 1, 0)); }
+
 	protected static string Printed(string name)
 	{
 		return Host.Log.FindLast(l => l.StartsWith(name + ": "));
