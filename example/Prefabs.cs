@@ -156,7 +156,7 @@ public static class Prefabs
 		return Once("CubeSlippy", () =>
 		{
 			CubeSlippy c = Enemy<CubeSlippy>("CubeSlippy", 1.4f, 1, 40, 8, 180, 1, 6, 2);
-			c.force = 0.3f;
+			c.force = 3;
 			c.enemyBody = Fx("Body", c);
 			c.enemyEffect = Fx("Effect", c);
 			c.gravityArrow = Kit.Obj("GravityArrow", c.gameObject);

@@ -44,6 +44,19 @@ public abstract class GameTest
 		return ((Transform)Object.Instantiate(prefab.transform, new Vector3(x, y, 0), Quaternion.identity)).GetComponent<T>();
 	}
 
+	protected bool WaitFor(System.Func<bool> condition, float seconds)
+	{
+		for (float t = 0; t < seconds; t += Host.FrameTime)
+		{
+			if (condition()) return true;
+			input.Frame();
+		}
+		return condition();
+	}
+
+	/// <summary>The turret finds nothing in range, so the field is the enemy's alone.</summary>
+	protected static void TurretOff() { Game.myPlayerTransform.Find("Tower2(Clone)").GetComponent<Towers>().range = 0; }
+
 	protected static Vector3 Up(Transform t) { return t.TransformDirection(new Vector3(0, 1, 0)); }
 
 	protected static string Printed(string name)

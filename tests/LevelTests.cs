@@ -72,6 +72,7 @@ public class LevelTests : GameTest
 	public void J27_LevelFlow()
 	{
 		Play("Level2");
+		Game.myPlayerScript.resistance2 = 0;
 		Transform player = Game.myPlayerTransform;
 		Assert.NotNull(player.Find("TankBody2(Clone)"));
 		Assert.NotNull(player.Find("Tower2(Clone)"));

@@ -227,12 +227,16 @@ namespace UnityEngine
 
 		static void Contact(Collider self, Rigidbody selfBody, Collider other, Rigidbody otherBody, bool trigger, bool stay, Vector3 point)
 		{
-			string message = (trigger ? "OnTrigger" : "OnCollision") + (stay ? "Stay" : "Enter");
+			string kind = trigger ? "OnTrigger" : "OnCollision";
 			object arg = other;
 			if (!trigger)
 				arg = new Collision { _collider = other, _rigidbody = otherBody, _contacts = new[] { new ContactPoint { _point = point } } };
-			Engine.Send(self.go, message, arg);
-			if (selfBody != null && !ReferenceEquals(selfBody.go, self.go)) Engine.Send(selfBody.go, message, arg);
+			// Enter on the first frame of the contact, Stay on that frame and every later one.
+			foreach (string message in stay ? new[] { kind + "Stay" } : new[] { kind + "Enter", kind + "Stay" })
+			{
+				Engine.Send(self.go, message, arg);
+				if (selfBody != null && !ReferenceEquals(selfBody.go, self.go)) Engine.Send(selfBody.go, message, arg);
+			}
 		}
 
 		internal static void Clear() { _touching.Clear(); _ids.Clear(); }
