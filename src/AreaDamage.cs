@@ -9,6 +9,7 @@ public class AreaDamage : Ability {
 	private Transform _thePlayer;
 	private Transform _theTower;
 	private Towers _towerScript;
+	private static AreaDamage _current;
 
 	/// <summary>
 	/// Indexed by index, which must be 0 to 3; entry 0 holds the base values restored on disable.
@@ -42,6 +43,7 @@ public class AreaDamage : Ability {
 		_towerScript.bulRid = _radius[index];
 		_towerScript.bulPow = _power[index];
 		_towerScript.bomScale = _scale[index];
+		_current = this;
 	}
 
 	void Update () {
@@ -49,7 +51,9 @@ public class AreaDamage : Ability {
 		_myTransfom.eulerAngles = Vector3.zero;
 	}
 
+	// A replaced effect is disabled after the new one's Start, so only the latest restores.
 	void OnDisable() {
+		if(_current != this) return;
 		_towerScript.bulRid = _radius[0];
 		_towerScript.bulPow = _power[0];
 		_towerScript.bomScale = _scale[0];

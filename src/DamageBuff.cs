@@ -24,6 +24,7 @@ public class DamageBuff : Ability {
     Transform _thePlayer;
     Transform _theTower;
     Towers _towerScript;
+    static DamageBuff _current;
 
     public Transform effectBody;
 
@@ -50,6 +51,7 @@ public class DamageBuff : Ability {
         _myTransfom.localPosition = Vector3.zero;
 
         _towerScript.SetDamageMutipler(_damageMutiperForSetting[index]);
+        _current = this;
 
         Destroy(gameObject, lastTime);
 
@@ -61,10 +63,12 @@ public class DamageBuff : Ability {
     }
 
     /// <summary>
-    /// Runs on removal and on replacement by a newer buff, so the newer one must apply its row
-    /// after the old one resets.
+    /// Runs on removal and on replacement by a newer buff; a replaced buff is disabled after the
+    /// newer one applied its row, so only the latest resets to row 0.
     /// </summary>
     void OnDisable() {
-        _towerScript.SetDamageMutipler(_damageMutiperForSetting[0]);
+        if (_current == this) {
+            _towerScript.SetDamageMutipler(_damageMutiperForSetting[0]);
+        }
     }
 }

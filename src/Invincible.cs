@@ -12,6 +12,7 @@ public class Invincible : Ability {
     public float rSpeed;
 
     Transform _myTransform;
+    static Invincible _current;
     Transform _playerTransform;
 
 	void Start () {
@@ -29,6 +30,7 @@ public class Invincible : Ability {
         _myTransform.localPosition = Vector3.zero;
 
         GameManager.GetInstance.myPlayerScript.resistance2 = 0f;
+        _current = this;
 
         Destroy(gameObject, lifeTime);
 	}
@@ -39,9 +41,11 @@ public class Invincible : Ability {
 	}
 
     /// <summary>
-    /// A replaced instance also resets to 1 here, after the new one's Start has set it to 0.
+    /// A replaced instance is disabled after the new one's Start, so only the latest resets to 1.
     /// </summary>
     void OnDisable() {
-        GameManager.GetInstance.myPlayerScript.resistance2 = 1f;
+        if (_current == this) {
+            GameManager.GetInstance.myPlayerScript.resistance2 = 1f;
+        }
     }
 }

@@ -17,6 +17,7 @@ public class MeleeDamage : Ability {
     public float rSpeed;
 
     Transform _myTransform;
+    static MeleeDamage _current;
     Transform _playerTransform;
     Player1 _playerScript;
 
@@ -43,6 +44,7 @@ public class MeleeDamage : Ability {
 
         _playerScript = GameManager.GetInstance.myPlayerScript;
         _playerScript.resistance = _resist[index];
+        _current = this;
     }
 
     void Update() {
@@ -66,8 +68,10 @@ public class MeleeDamage : Ability {
     }
 
     void OnDisable() {
-        // Resets to 1 even when a newer aura has just set its own value.
-        _playerScript.resistance = 1;
+        // A replaced aura is disabled after the newer one set its own value, so only the latest resets.
+        if (_current == this) {
+            _playerScript.resistance = 1;
+        }
     }
 
     void OnTriggerStay(Collider other) {

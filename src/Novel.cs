@@ -13,6 +13,7 @@ public class Novel : Ability {
     Transform _playerBody;
     Transform _playerTower;
     Transform _myTransform;
+    static Novel _current;
 
     tk2dSprite _bodySprite;
     tk2dSprite _towerSprite;
@@ -40,6 +41,7 @@ public class Novel : Ability {
         _towerSprite.SetSprite("tower0");
 
         _playerScript.canControl = false;
+        _current = this;
 
         Destroy(gameObject, lifeTime);
     }
@@ -49,10 +51,13 @@ public class Novel : Ability {
     }
 
     /// <summary>
-    /// A replaced instance also restores control and sprites, undoing the new instance's sprite
-    /// swap.
+    /// A replaced instance is disabled after the new one's Start, so only the latest restores
+    /// control and sprites.
     /// </summary>
     void OnDisable() {
+        if (_current != this) {
+            return;
+        }
         _playerScript.canControl = true;
         _bodySprite.SetSprite("tankbody2");
         _towerSprite.SetSprite("tower2");
