@@ -323,8 +323,10 @@ public class AbilityTests : GameTest
 		input.Wait(1);
 		Assert.Equal(at, cube.transform.position);
 		Fire(1);
+		input.Wait(0.2f);
 		Fire(0);
 		input.Frame();
+		Assert.Single(Host.FindAll("Novel(Clone)"));
 		Assert.False(Me.canControl);
 		Assert.Equal("tankbody0", body.spriteName);
 		input.Wait(5);
