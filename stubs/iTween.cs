@@ -5,7 +5,7 @@ using UnityEngine;
 
 public class iTween
 {
-	public enum LoopType { none, loop, pingPong }
+	public enum LoopType { none, pingPong }
 
 	class Tween
 	{

@@ -117,11 +117,6 @@ namespace UnityEngine
 				if (mb.started && Engine.Runs(mb)) Engine.Call(mb, message);
 		}
 
-		public static void Run(float seconds)
-		{
-			for (float t = 0; t < seconds - 1e-4f; t += FrameTime) Step();
-		}
-
 		/// <summary>The project's layer collision setting: colliders on these two layers never touch.</summary>
 		public static void IgnoreCollision(int layer1, int layer2)
 		{
