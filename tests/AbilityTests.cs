@@ -32,8 +32,6 @@ public class AbilityTests : GameTest
 		return c;
 	}
 
-	Touch Finger(TouchPhase phase, Vector2 at) { return new Touch { fingerId = 0, phase = phase, position = at }; }
-
 	[Fact]
 	public void J31_AbilityButtons()
 	{

@@ -57,6 +57,12 @@ public abstract class GameTest
 	/// <summary>The turret finds nothing in range, so the field is the enemy's alone.</summary>
 	protected static void TurretOff() { Game.myPlayerTransform.Find("Tower2(Clone)").GetComponent<Towers>().range = 0; }
 
+	/// <summary>A single finger at a screen point, for presses and drags that Tap does not make.</summary>
+	protected static Touch Finger(TouchPhase phase, Vector2 at, float dx = 0)
+	{
+		return new Touch { fingerId = 0, phase = phase, position = at, deltaPosition = new Vector2(dx, 0) };
+	}
+
 	protected static Vector3 Up(Transform t) { return t.TransformDirection(new Vector3(0, 1, 0)); }
 
 	protected static string Printed(string name)

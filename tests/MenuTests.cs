@@ -4,11 +4,6 @@ using Xunit;
 
 public class MenuTests : GameTest
 {
-	Touch Finger(TouchPhase phase, Vector2 at, float dx = 0)
-	{
-		return new Touch { fingerId = 0, phase = phase, position = at, deltaPosition = new Vector2(dx, 0) };
-	}
-
 	[Fact]
 	public void J01_OpeningMenu()
 	{
