@@ -91,14 +91,7 @@ public static class Abilities
 		gang.gunTower = Child(gang, "GunTower");
 		gang.range = 12;
 		gang.switchTime = 2;
-		Bullets shot = Kit.Obj("ThreeBullets").AddComponent<Bullets>();
-		shot.gameObject.layer = Kit.PlayerShots;
-		Kit.Box(shot.gameObject, 0.3f, 0.3f);
-		shot.bulletSpeed = 24;
-		shot.bulletDamage = 4;
-		shot.myBoom = Prefabs.Boom();
-		shot.target = "Enemy";
-		gang.threeBullets = Kit.Prefab(shot).gameObject;
+		gang.threeBullets = Prefabs.Shot("ThreeBullets", "Enemy", 24, 4, 0, Kit.PlayerShots).gameObject;
 		gang.openFireInterval = 1.5f;
 		gang.fireTime = 0.5f;
 		gang.fireInterval = 0.1f;

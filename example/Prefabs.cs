@@ -38,7 +38,7 @@ public static class Prefabs
 		return Once("Boom", () => Kit.Prefab(Kit.Obj("Boom").AddComponent<Boom>()).transform);
 	}
 
-	static Bullets Shot(string name, string target, float speed, float damage, float radius, int layer)
+	public static Bullets Shot(string name, string target, float speed, float damage, float radius, int layer)
 	{
 		GameObject g = Kit.Obj(name);
 		g.layer = layer;
