@@ -50,9 +50,8 @@ public class Cube : Enemy {
         {
             damageIndexScript.ShowDamage(1f, power);
         }
-        // Once the collider is off and death is set, further hits are not expected; a second call
-        // would unregister and score this enemy twice.
-        if (life <= 0f)
+        // Guarded by death, so hits on the corpse never unregister or score this enemy twice.
+        if (life <= 0f && !death)
         {
             death = true;
             OnDeath();

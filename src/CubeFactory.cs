@@ -52,7 +52,7 @@ public class CubeFactory : Enemy {
         {
             damageIndexScript.ShowDamage(1f, power);
         }
-        if (life <= 0f)
+        if (life <= 0f && !death)
         {
             death = true;
             OnDeath();

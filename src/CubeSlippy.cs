@@ -47,7 +47,7 @@ public class CubeSlippy : Enemy {
         {
             damageIndexScript.ShowDamage(1f, power);
         }
-        if (life <= 0f)
+        if (life <= 0f && !death)
         {
             death = true;
             OnDeath();

@@ -68,7 +68,7 @@ public class ETower : Enemy {
 		if ( power >= showDamageThreshold ){
 			damageIndexScript.ShowDamage( 1f, power );
 		}
-		if ( life <= 0 ) {
+		if ( life <= 0 && !death ) {
 			death = true;
 			OnDeath ();
 		}

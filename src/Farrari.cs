@@ -82,7 +82,7 @@ public class Farrari : Enemy {
         {
             damageIndexScript.ShowDamage(1f, power);
         }
-        if (life <= 0f)
+        if (life <= 0f && !death)
         {
             death = true;
             OnDeath();

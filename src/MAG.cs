@@ -94,9 +94,9 @@ public class MAG : Enemy
 			damageIndexScript.ShowDamage(1.0f, power);
 		}
 		
-		// Damage arriving after death can call OnDeath again and repeat the GameManager decrements
-		// and score; only the collider being off keeps further hits away.
-		if(life <= 0)
+		// Guarded by death, so damage arriving after death never repeats the GameManager decrements
+		// and score.
+		if(life <= 0 && !death)
 		{
 			death = true;
 			OnDeath();

@@ -101,7 +101,7 @@ public class MrRocket : Enemy
 			damageIndexScript.ShowDamage(1.0f, power);
 		}
 		
-		if(life <= 0)
+		if(life <= 0 && !death)
 		{
 			death = true;
 			OnDeath();

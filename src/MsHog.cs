@@ -150,9 +150,8 @@ public class MsHog : Enemy {
 		if(power >= showDamageThreshold){
 			damageIndexScript.ShowDamage(1.0f, power);
 		}
-		// OnDeath runs on every hit that lands while life is at or below zero, so a second hit in
-		// the same frame would decrement the counters twice.
-		if(life <= 0){
+		// OnDeath runs once; a second hit in the same frame finds death set.
+		if(life <= 0 && !death){
 			death = true;
 			OnDeath();
 		}

@@ -113,9 +113,8 @@ public class MsHua : Enemy {
 		if(power >= showDamageThreshold){
 			damageIndexScript.ShowDamage(1.0f, power);
 		}
-		// OnDeath is not guarded against repeat calls; each hit at zero life or below runs it
-		// again.
-		if(life <= 0){
+		// OnDeath runs once; later hits find death set.
+		if(life <= 0 && !death){
 			death = true;
 			OnDeath();
 		}

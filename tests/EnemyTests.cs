@@ -184,6 +184,28 @@ public class EnemyTests : GameTest
 	}
 
 	[Fact]
+	public void EveryEnemy_DiesOnce()
+	{
+		Quiet("Level2");
+		TurretOff();
+		Component[] kinds = { Prefabs.Cube(), Prefabs.CubeSlippy(), Prefabs.MAG(), Prefabs.CubeFactory(), Prefabs.Farrari(), Prefabs.ETower(),
+			Prefabs.MrRocket().transform, Prefabs.MsHog().transform, Prefabs.MsHua().transform };
+		foreach (Component kind in kinds)
+		{
+			Enemy enemy = Place<Enemy>(kind, 0, 10);
+			input.Frame();
+			int live = Game.liveEnemy;
+			Hit(enemy, 100000);
+			float score = Game.currentScore;
+			float power = Game.enemyPower;
+			Hit(enemy, 100000);
+			Assert.Equal(live - 1, Game.liveEnemy);
+			Assert.Equal(score, Game.currentScore);
+			Assert.Equal(power, Game.enemyPower);
+		}
+	}
+
+	[Fact]
 	public void J24_MsHog()
 	{
 		Quiet("Level2");
