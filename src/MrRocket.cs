@@ -173,14 +173,13 @@ public class MrRocket : Enemy
 			if(switchTemp <= 0)
 			{
 				switchTemp = switchTargetTime;
-				// A point within radius 17 of the player; if |x| is 3.5 or less, x is multiplied
-				// by (x + 2) * 2, so x = 1 becomes 6 and x = -1 becomes -2.
+				// A point within radius 17 of the player; if |x| is 3.5 or less, x becomes
+				// (x + 2) * 2, so x = 1 becomes 6 and x = -1 becomes 2.
 				Vector2 offset = Random.insideUnitCircle * 17;
 				if(Mathf.Abs(offset.x) <= 3.5f)
 				{
-					// Uses *=, while SwitchMoveTargetWhenBlock assigns (x + 2) * 2 under a
-					// threshold of 5.
-					offset.x *= (offset.x + 2) * 2;
+					// As in SwitchMoveTargetWhenBlock, which uses a threshold of 5.
+					offset.x = (offset.x + 2) * 2;
 				}
 				playerOffsetOfMoveTarget = new Vector3(offset.x, offset.y, 0);
 				return;

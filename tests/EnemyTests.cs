@@ -184,6 +184,22 @@ public class EnemyTests : GameTest
 	}
 
 	[Fact]
+	public void MrRocket_MoveTargetStaysNearThePlayer()
+	{
+		Quiet("Level2");
+		TurretOff();
+		MrRocket rocket = Place<MrRocket>(Prefabs.MrRocket().transform, 0, 10);
+		rocket.switchTargetTime = 0;
+		System.Reflection.FieldInfo offset = typeof(MrRocket).GetField("playerOffsetOfMoveTarget", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		for (int i = 0; i < 200; i++)
+		{
+			input.Frame();
+			Me.Heal(100);
+			Assert.InRange(((Vector3)offset.GetValue(rocket)).x, -17, 17);
+		}
+	}
+
+	[Fact]
 	public void EveryEnemy_DiesOnce()
 	{
 		Quiet("Level2");
