@@ -185,6 +185,13 @@ public class AbilityManager : MonoBehaviour
 										_currentFingerId = -1;
 									}
 								}
+								else
+								{
+									_currentButtonScript.SetStatus(AbilityButton.Status.Normal);
+						
+									_currentButtonId = -1;
+									_currentFingerId = -1;
+								}
 							}
 							else
 							{

@@ -81,6 +81,22 @@ public class AbilityTests : GameTest
 	}
 
 	[Fact]
+	public void AbilityButtons_PressReleasedOnAnotherButtonIsLetGo()
+	{
+		Armed(Abilities.ColdJoke, -1, -1, -1);
+		AbilityButton joke = Button(0);
+		input.Frame(Finger(TouchPhase.Began, Host.ToScreen(joke.transform.position)));
+		input.Frame(Finger(TouchPhase.Ended, Host.ToScreen(GameObject.Find("PauseButton").transform.position)));
+		input.Wait(0.3f);
+		Assert.Equal(1, joke.transform.localScale.x, 0.01f);
+		Assert.True(input.Tap("PauseButton"));
+		Assert.Equal(0, Time.timeScale);
+		Assert.True(input.Tap("AbilityButton"));
+		Assert.True(input.Tap("ContinueButton"));
+		Assert.Equal(1, Time.timeScale);
+	}
+
+	[Fact]
 	public void J32_PauseMenu()
 	{
 		Armed(0, 5, -1, -1);
