@@ -88,7 +88,7 @@ public class Towers : MonoBehaviour
                     theBulletScript.boomScale = bomScale;
                     // Base damage times a table multiplier times a random 1 to 1.35; e.g. 10 * 1.7
                     // * 1.2 = 20.4.
-                    theBulletScript.bulletDamage = bulDamag * _damageMutipler[Random.Range(0,9)] * Random.Range(1f,1.35f);
+                    theBulletScript.bulletDamage = bulDamag * _damageMutipler[Random.Range(0,10)] * Random.Range(1f,1.35f);
                     theBulletScript.bulletPower = bulPow;
                     theBulletScript.bulletExpRadius = bulRid;
                 }
@@ -131,7 +131,7 @@ public class Towers : MonoBehaviour
 
 
     /// <summary>
-    /// The array is stored as given; indexes 0 to 8 are read, so it needs at least nine entries.
+    /// The array is stored as given; indexes 0 to 9 are read, so it needs ten entries.
     /// </summary>
     public void SetDamageMutipler(float[] array)
     {

@@ -201,6 +201,16 @@ public class AbilityTests : GameTest
 	}
 
 	[Fact]
+	public void Turret_DrawsTheTenthDamageMultiplier()
+	{
+		Armed(-1, -1, -1, -1);
+		Cube target = Target(8, 0);
+		Tower.SetDamageMutipler(new float[] { 0, 0, 0, 0, 0, 0, 0, 0, 0, 100 });
+		input.Wait(10);
+		Assert.True(target.life < 1000);
+	}
+
+	[Fact]
 	public void J37_Dice()
 	{
 		Armed(Abilities.Dice, -1, -1, -1);
