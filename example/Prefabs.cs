@@ -43,6 +43,7 @@ public static class Prefabs
 		GameObject g = Kit.Obj(name);
 		g.layer = layer;
 		Kit.Box(g, 0.2f, 0.2f);
+		Kit.Body(g, 0);
 		Bullets b = g.AddComponent<Bullets>();
 		b.lifeTime = 2.5f;
 		b.bulletSpeed = speed;

@@ -84,6 +84,16 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
+	public void ArenaWalls_StopShots()
+	{
+		Quiet("Level2");
+		Bullets shot = Place<Bullets>(Prefabs.PlayerBullet(), 0, 28);
+		input.Wait(0.2f);
+		Assert.True(shot == null);
+		Assert.NotNull(GameObject.Find("Boom(Clone)"));
+	}
+
+	[Fact]
 	public void J13_Turret()
 	{
 		Quiet("Level2");
