@@ -9,6 +9,7 @@ public static class Program
 	{
 		Scenes.Use();
 		Host.Echo = line => Console.WriteLine(line);
+		Host.SaveFile("playerprefs.txt");
 		Host.Load("OpeningScene");
 		InputDriver input = new InputDriver();
 		string line;
@@ -25,6 +26,8 @@ public static class Program
 				Console.WriteLine("? " + line + "  (commands: tap NAME [N], drag DX, stick X Y, wait SECONDS, status)");
 			}
 		}
+		// Unity writes the saved settings on quit too.
+		PlayerPrefs.Save();
 		return 0;
 	}
 

@@ -9,7 +9,10 @@ public abstract class GameTest
 {
 	protected readonly InputDriver input = new InputDriver();
 
-	protected GameTest()
+	protected GameTest() { Fresh(); }
+
+	/// <summary>As a new start of the program would find it.</summary>
+	protected static void Fresh()
 	{
 		Host.Clear();
 		Host.Echo = null;

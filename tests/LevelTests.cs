@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -133,6 +135,23 @@ public class LevelTests : GameTest
 		input.Wait(1);
 		Assert.Equal("Level1", Application.loadedLevelName);
 		Assert.Equal(2, Host.Log.Count(l => l == "[scene Level1]"));
+	}
+
+	[Fact]
+	public void SavedSettingsLastIntoTheNextRun()
+	{
+		File.Delete("playerprefs.txt");
+		Console.SetIn(File.OpenText(Path.Combine(AppContext.BaseDirectory, "play.txt")));
+		Program.Main(new string[0]);
+		int best = Game.highScore[0];
+		Assert.True(best > 0);
+		Fresh();
+		Console.SetIn(new StringReader("tap Button1\nwait 1.5\n"));
+		Program.Main(new string[0]);
+		File.Delete("playerprefs.txt");
+		Assert.EndsWith(" " + best, Printed("LevelScore1"));
+		// Papers 3 to 6 keep their covers; paper 2 is open.
+		Assert.Equal(4, Host.FindAll("Cover").Count);
 	}
 }
 

@@ -21,6 +21,9 @@ namespace UnityEngine
 		static string _pending;
 		static bool _inFrame;
 
+		/// <summary>Keeps saved settings in this file: reads what an earlier run saved; PlayerPrefs.Save writes it.</summary>
+		public static void SaveFile(string path) { PlayerPrefs.Open(path); }
+
 		public static void Say(string line)
 		{
 			Log.Add(line);
@@ -159,6 +162,7 @@ namespace UnityEngine
 			Time._deltaTime = 0;
 			Input._touches = new Touch[0];
 			PlayerPrefs.DeleteAll();
+			PlayerPrefs.file = null;
 			Log.Clear();
 			Played.Clear();
 			Errors.Clear();

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine's runtime services: time, touch input, screen, camera, scenes, saved settings, log, sound, animation, particles and rendering.
 using System;
 using System.Collections.Generic;
+using System.IO;
 
 namespace UnityEngine
 {
@@ -85,7 +86,25 @@ namespace UnityEngine
 		public static bool HasKey(string key) { return ints.ContainsKey(key); }
 		public static int GetInt(string key) { int v; return ints.TryGetValue(key, out v) ? v : 0; }
 		public static void SetInt(string key, int value) { ints[key] = value; }
-		public static void Save() { }
+		/// <summary>Writes the values to the host's file, one key=value a line; with no file they stay in memory.</summary>
+		public static void Save()
+		{
+			if (file == null) return;
+			List<string> lines = new List<string>();
+			foreach (KeyValuePair<string, int> pair in ints) lines.Add(pair.Key + "=" + pair.Value);
+			File.WriteAllLines(file, lines);
+		}
+		internal static string file;
+		internal static void Open(string path)
+		{
+			file = path;
+			if (!File.Exists(path)) return;
+			foreach (string line in File.ReadAllLines(path))
+			{
+				string[] pair = line.Split('=');
+				ints[pair[0]] = int.Parse(pair[1]);
+			}
+		}
 		public static void DeleteAll() { ints.Clear(); }
 	}
 
