@@ -9,8 +9,11 @@ public static class Scenes
 	/// <summary>Scenes beyond the game's own, added by whoever drives the host (the tests add their probes here).</summary>
 	public static readonly Dictionary<string, Action> Extra = new Dictionary<string, Action>();
 
+	static readonly string[] Papers = { "one", "two", "three", "four", "five", "six" };
+
+	/// <summary>The levels' story lines; the first names the level's own paper.</summary>
 	public static readonly string[] Stories = {
-		"Exam paper one. Drive with the stick; the turret fires by itself.",
+		"Exam paper {0}. Drive with the stick; the turret fires by itself.",
 		"More cubes are coming. Keep moving!",
 		"Something is charging its beam. Dodge the line!" };
 
@@ -278,7 +281,7 @@ public static class Scenes
 		lm.levelIndex = index;
 		lm.tankBodys = Prefabs.TankBody();
 		lm.tankTowers = Prefabs.TankTower();
-		lm.story = Stories;
+		lm.story = new[] { string.Format(Stories[0], Papers[index]), Stories[1], Stories[2] };
 		lm.storyWave = new int[] { 1, 2, 4 };
 		lm.portraitIndex = new int[] { 0, 1, 2 };
 		lm.storyBoard = board.gameObject;

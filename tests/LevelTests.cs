@@ -82,7 +82,7 @@ public class LevelTests : GameTest
 		Assert.Equal(1, Game.wave);
 		Assert.Equal(15, Game.maxEnemyPower);
 		StoryBoard board = Game.myStoryBoardScript;
-		Assert.Equal("StoryText: " + Scenes.Stories[0], Printed("StoryText"));
+		Assert.Equal("StoryText: Exam paper two. Drive with the stick; the turret fires by itself.", Printed("StoryText"));
 		Assert.True(board.isOnShow);
 		input.Wait(2.5f);
 		Assert.Equal(-5.5f, board.transform.localPosition.x, 1);
