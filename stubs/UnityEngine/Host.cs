@@ -55,12 +55,7 @@ namespace UnityEngine
 				g.destroyed = true;
 				foreach (Component c in g.components) c.destroyed = true;
 			}
-			Engine.objects.Clear();
-			Engine.behaviours.Clear();
-			Engine.coroutines.Clear();
-			Engine.doomed.Clear();
-			Physics.Clear();
-			iTween.Clear();
+			ClearScene();
 			Application._loaded = name;
 			Say("[scene " + name + "]");
 			Engine.building = true;
@@ -68,6 +63,16 @@ namespace UnityEngine
 			finally { Engine.building = false; }
 			foreach (MonoBehaviour mb in Engine.behaviours.ToArray())
 				if (Engine.Runs(mb) && !mb.awoken) Engine.Enable(mb);
+		}
+
+		static void ClearScene()
+		{
+			Engine.objects.Clear();
+			Engine.behaviours.Clear();
+			Engine.coroutines.Clear();
+			Engine.doomed.Clear();
+			Physics.Clear();
+			iTween.Clear();
 		}
 
 		/// <summary>Makes root and its children an asset: kept out of the scene, copied into it by Instantiate.</summary>
@@ -150,14 +155,9 @@ namespace UnityEngine
 		/// <summary>Everything back to a fresh start: scene, time, touches, saved settings, records.</summary>
 		public static void Clear()
 		{
-			Engine.objects.Clear();
-			Engine.behaviours.Clear();
-			Engine.coroutines.Clear();
-			Engine.doomed.Clear();
+			ClearScene();
 			Engine.time = 0;
 			Engine.frame = 0;
-			Physics.Clear();
-			iTween.Clear();
 			Time.timeScale = 1;
 			Time._deltaTime = 0;
 			Input._touches = new Touch[0];

@@ -13,6 +13,13 @@ namespace UnityEngine
 
 		internal virtual void Bounds(out Vector3 min, out Vector3 max) { min = max = transform.position; }
 
+		internal Vector3 ClosestPoint(Vector3 position)
+		{
+			Vector3 min, max;
+			Bounds(out min, out max);
+			return new Vector3(Mathf.Clamp(position.x, min.x, max.x), Mathf.Clamp(position.y, min.y, max.y), Mathf.Clamp(position.z, min.z, max.z));
+		}
+
 		internal Rigidbody attachedRigidbody
 		{
 			get
@@ -63,10 +70,7 @@ namespace UnityEngine
 		public Vector3 ClosestPointOnBounds(Vector3 position)
 		{
 			Collider c = GetComponent<Collider>();
-			if (c == null) return transform.position;
-			Vector3 min, max;
-			c.Bounds(out min, out max);
-			return new Vector3(Mathf.Clamp(position.x, min.x, max.x), Mathf.Clamp(position.y, min.y, max.y), Mathf.Clamp(position.z, min.z, max.z));
+			return c == null ? transform.position : c.ClosestPoint(position);
 		}
 	}
 
@@ -164,12 +168,7 @@ namespace UnityEngine
 		{
 			List<Collider> hits = new List<Collider>();
 			foreach (Collider c in Colliders())
-			{
-				Vector3 min, max;
-				c.Bounds(out min, out max);
-				Vector3 p = new Vector3(Mathf.Clamp(position.x, min.x, max.x), Mathf.Clamp(position.y, min.y, max.y), Mathf.Clamp(position.z, min.z, max.z));
-				if ((p - position).sqrMagnitude <= radius * radius) hits.Add(c);
-			}
+				if ((c.ClosestPoint(position) - position).sqrMagnitude <= radius * radius) hits.Add(c);
 			return hits.ToArray();
 		}
 
