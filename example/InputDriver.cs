@@ -30,7 +30,7 @@ public class InputDriver
 		Host.SetTouches();
 	}
 
-	static Touch Finger(int id, TouchPhase phase, Vector2 at, Vector2 delta)
+	public static Touch Finger(int id, TouchPhase phase, Vector2 at, Vector2 delta)
 	{
 		return new Touch { fingerId = id, phase = phase, position = at, deltaPosition = delta, deltaTime = Host.FrameTime };
 	}

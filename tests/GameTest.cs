@@ -63,7 +63,7 @@ public abstract class GameTest
 	/// <summary>A single finger at a screen point, for presses and drags that Tap does not make.</summary>
 	protected static Touch Finger(TouchPhase phase, Vector2 at, float dx = 0)
 	{
-		return new Touch { fingerId = 0, phase = phase, position = at, deltaPosition = new Vector2(dx, 0) };
+		return InputDriver.Finger(0, phase, at, new Vector2(dx, 0));
 	}
 
 	protected static Vector3 Up(Transform t) { return t.TransformDirection(new Vector3(0, 1, 0)); }
