@@ -330,6 +330,7 @@ public class AbilitySelectionManager : MonoBehaviour
                 else if (touch.phase == TouchPhase.Canceled)
                 {
                     _selectTouch = true;
+                    _startInsideEffectiveArea = false;
 
                     selectionIndex.SetActive(false);
 

@@ -65,9 +65,8 @@ public class FriendsGang : Ability {
         _storyBoardScript = GameManager.GetInstance.myStoryBoardScript;
         _speachIndex = speach.Length;
         _speachIndex2 = speach2.Length;
-        // Used as an offset from the player, so the first target is the spawn x plus the player's
-        // x.
-        _moveTargetOffset = new Vector3(_myTransform.position.x, 7, 0);
+        // Used as an offset from the player, so the first target keeps the spawn's horizontal gap.
+        _moveTargetOffset = new Vector3(_myTransform.position.x - _playerTransform.position.x, 7, 0);
         _switchTemp = switchTime;
         gunFire.SetActive(false);
 	}

@@ -31,7 +31,7 @@ public class Rocketlauncher : Ability {
         // Zero fires the first rocket on the first frame.
         _launchTemp = 0;
         _myTransform.localPosition = Vector3.zero;
-        _myTransform.eulerAngles = Vector3.zero;
+        _myTransform.localRotation = Quaternion.identity;
     }
 
     void Update() {

@@ -31,15 +31,18 @@ public class Teleport : Ability
             _playerTransform.localScale *= 0.9f;
             if (waitSeconds < 0f)
             {
-                if (GameManager.GetInstance.soundSwitch)
-                {
-                    GameManager.GetInstance.soundGenerator.PlayOneShot(explode);
-                }
                 _target = new Vector3(Random.Range(-40f, 40f), Random.Range(-27f, 27f), 0);
                 // If the random spot overlaps any collider within radius 2, no jump happens; a new
-                // spot is tried next frame while the player keeps shrinking.
+                // spot is tried next frame while the player keeps shrinking. The sound plays once,
+                // with the jump.
                 if (!Physics.CheckSphere(_target, 2.0f))
+                {
+                    if (GameManager.GetInstance.soundSwitch)
+                    {
+                        GameManager.GetInstance.soundGenerator.PlayOneShot(explode);
+                    }
                     TeleportPlayer();
+                }
             }
             
         }

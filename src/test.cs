@@ -4,8 +4,8 @@ public class test : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		// Needs a parent transform; on a root object this throws before the null check.
-		Enemy e=transform.parent.GetComponent<Enemy>();
+		// On a root object there is no parent, so no Enemy either.
+		Enemy e=transform.parent!=null?transform.parent.GetComponent<Enemy>():null;
 		if(e!=null)
 		{
 			Debug.Log("1");
